@@ -9,7 +9,7 @@ using KBiRendoBD.ServiceReference;
 
 namespace KBiRendoServer
 {
-    [ServiceBehavior(InstanceContextMode = InstanceContextMode.PerSession)]
+    [ServiceBehavior(InstanceContextMode = InstanceContextMode.PerSession, IncludeExceptionDetailInFaults = true)]
     public class KBiRendoWCF : IKBiRendoWCF
     {
         static readonly Dictionary<string, List<object>> proveedores = new Dictionary<string, List<object>>();
