@@ -110,7 +110,6 @@ namespace KBiRendoBD.Tests
             {
                 KBiRendo kbirendo = servidor.Ingresar();
                 servidor.Detener();
-                servidor.Lineas.Clear();
                 servidor.Iniciar();
 
                 object dataOUT;

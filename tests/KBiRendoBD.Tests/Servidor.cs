@@ -12,7 +12,7 @@ namespace KBiRendoBD.Tests
     public class Servidor : IDisposable
     {
         public readonly string Puerto;
-        public readonly List<string> Lineas = new List<string>();
+        readonly List<string> Lineas = new List<string>();
         Process proceso;
 
         public Servidor()
@@ -26,6 +26,8 @@ namespace KBiRendoBD.Tests
 
         public void Iniciar()
         {
+            lock (Lineas)
+                Lineas.Clear();
             string exe = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "KBiRendoServer.exe");
             proceso = new Process { StartInfo = new ProcessStartInfo("mono", exe + " " + Puerto) { UseShellExecute = false, RedirectStandardOutput = true } };
             proceso.OutputDataReceived += (s, e) => { lock (Lineas) if (e.Data != null) Lineas.Add(e.Data); };
