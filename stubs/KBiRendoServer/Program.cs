@@ -38,17 +38,26 @@ namespace KBiRendoServer
             }
         }
 
+        int Devolver(string llamada, object[] pDataIN, out object[] pDataOUT, out string pStError)
+        {
+            Registrar(llamada, (object)pDataIN);
+            pDataOUT = pDataIN;
+            pStError = "";
+            return pDataIN.Length;
+        }
+
         public int ProgramLogin(object[] pDataIN, out object[] pDataOUT, out string pStError)
         {
-            Console.WriteLine("ProgramLogin(" + Texto(pDataIN[0]) + ")");
+            string nombre = Texto(pDataIN[0]);
+            Console.WriteLine("ProgramLogin(" + nombre + ")");
             pDataOUT = null;
             pStError = "";
-            if (string.IsNullOrEmpty(Texto(pDataIN[0])))
+            if (string.IsNullOrEmpty(nombre))
             {
                 pStError = "Usuario vacío: ingrese un usuario";
                 return 1;
             }
-            usuario = Texto(pDataIN[0]);
+            usuario = nombre;
             pDataOUT = new object[] { usuario, DateTime.Now };
             return 0;
         }
@@ -152,26 +161,17 @@ namespace KBiRendoServer
 
         public int EjecutarSQL(object[] pDataIN, out object[] pDataOUT, out string pStError)
         {
-            Registrar("EjecutarSQL", (object)pDataIN);
-            pDataOUT = pDataIN;
-            pStError = "";
-            return pDataIN.Length;
+            return Devolver("EjecutarSQL", pDataIN, out pDataOUT, out pStError);
         }
 
         public int Progreso(object[] pDataIn, out object[] pDataOut, out string pStError)
         {
-            Registrar("Progreso", (object)pDataIn);
-            pDataOut = pDataIn;
-            pStError = "";
-            return pDataIn.Length;
+            return Devolver("Progreso", pDataIn, out pDataOut, out pStError);
         }
 
         public int Procesar(object[] pDataIn, out object[] pDataOut, out string pStError)
         {
-            Registrar("Procesar", (object)pDataIn);
-            pDataOut = pDataIn;
-            pStError = "";
-            return pDataIn.Length;
+            return Devolver("Procesar", pDataIn, out pDataOut, out pStError);
         }
 
         static void Main(string[] args)
