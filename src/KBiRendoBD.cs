@@ -413,8 +413,7 @@ namespace KBiRendoBD
             {
                 object[] DataIn = (object[])pDataIN;
 
-                int iRetorno = com.GenerarRMT(DataIn);
-                return iRetorno;
+                return com.GenerarRMT(DataIn);
             }
             catch (System.ServiceModel.FaultException exception)
             {
